@@ -1,0 +1,15 @@
+using UnityEngine;
+using Cinemachine;
+public class CameraDialog : CinemachineExtension
+{
+    public GameObject bubble;
+
+    /// <summary>
+    /// Runs for every pipeline stage of this camera.
+    /// </summary>
+    protected override void PostPipelineStageCallback(CinemachineVirtualCameraBase vcam,CinemachineCore.Stage stage, ref CameraState state, float deltaTime)
+    {
+        // Shows the bubble only while the extended virtual camera is active.
+        bubble.SetActive(vcam.isActiveAndEnabled);
+    }
+}
