@@ -250,9 +250,7 @@ namespace UnityEngine
             max = center + size * 0.5f;
         }
 
-        public Vector3 center => (min + max) * 0.5f;
         public Vector3 size => max - min;
-        public Vector3 extents => size * 0.5f;
 
         public void Encapsulate(Vector3 point)
         {
