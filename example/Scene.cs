@@ -9,6 +9,7 @@ using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.UI;
+using Object = UnityEngine.Object;
 
 public class Scene
 {
@@ -125,7 +126,7 @@ public class Scene
         Time.deltaTime = 0.1f;
         Screen.width = 800;
         Screen.height = 600;
-        foreach (Rigidbody body in Active<Rigidbody>())
+        foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>())
         {
             body.velocity += new Vector3(0, -9.81f * Time.deltaTime, 0);
         }
@@ -136,19 +137,20 @@ public class Scene
                 o.SendMessage(message);
             }
         }
-        foreach (MonoBehaviour behaviour in Active<MonoBehaviour>())
+        foreach (MonoBehaviour behaviour in Object.FindObjectsOfType<MonoBehaviour>())
         {
             behaviour.StepCoroutines();
         }
         // The player's animation shows the walk clip while it walks.
         sprite.GetComponent<SpriteRenderer>().sprite = playerAnimator.GetBool("isWalking") ? walk : idle;
-        foreach (Rigidbody body in Active<Rigidbody>())
+        foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>())
         {
             body.transform.position += body.velocity * Time.deltaTime;
             Collider collider = body.GetComponent<Collider>();
-            if (collider && collider.enabled && collider.bounds.min.y < 0)
+            float bottom = collider && collider.enabled ? collider.bounds.min.y : 0;
+            if (bottom < 0)
             {
-                body.transform.position -= new Vector3(0, collider.bounds.min.y, 0);
+                body.transform.position -= new Vector3(0, bottom, 0);
                 body.velocity = new Vector3(body.velocity.x, 0, body.velocity.z);
             }
         }
@@ -156,7 +158,7 @@ public class Scene
         overlaps.RemoveWhere(pair => !pair.Item2 || !pair.Item2.enabled || !pair.Item2.gameObject.activeInHierarchy);
         foreach ((GameObject owner, Bounds box) in triggers)
         {
-            foreach (Collider collider in Active<Collider>().Where(c => c.enabled))
+            foreach (Collider collider in Object.FindObjectsOfType<Collider>().Where(c => c.enabled))
             {
                 bool inside = collider.bounds.Intersects(box);
                 if (inside && overlaps.Add((owner, collider)))
@@ -176,8 +178,6 @@ public class Scene
         dialogCamera.GetComponent<CameraDialog>().InvokePostPipelineStageCallback(vcam, CinemachineCore.Stage.Finalize, ref state, Time.deltaTime);
     }
 
-    static T[] Active<T>() => GameObject.all.Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<T>()).ToArray();
-
     IEnumerable<string> Changes()
     {
         RectTransform line = cut.cutImg.rectTransform;
@@ -190,7 +190,7 @@ public class Scene
             ("cutting sound playing", cut.cutting.isPlaying),
             ("final cut sound playing", cut.finalCut.isPlaying),
             ("cut list", string.Join(", ", Cut.cutList.Select(c => c.name))),
-            ("meshes", string.Join(", ", Active<MeshFilter>().Select(m => m.name + " " + m.mesh.triangles.Length / 3 + " triangles"))),
+            ("meshes", string.Join(", ", Object.FindObjectsOfType<MeshFilter>().Select(m => m.name + " " + m.mesh.triangles.Length / 3 + " triangles"))),
             ("camera triggers", string.Join(", ", cameraAnimator.triggers)),
             ("focus distance", depth.focusDistance.value),
             ("title alpha", title.GetComponent<TextMesh>().color.a),

@@ -239,7 +239,7 @@ namespace UnityEngine
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance)
         {
             Vector3 d = direction.normalized;
-            foreach (Collider collider in GameObject.scene.Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<Collider>()))
+            foreach (Collider collider in Object.FindObjectsOfType<Collider>())
             {
                 Bounds b = collider.bounds;
                 if (!collider.enabled || b.Contains(origin))
@@ -255,8 +255,10 @@ namespace UnityEngine
                         far = origin[i] < b.min[i] || origin[i] > b.max[i] ? -1 : far;
                         continue;
                     }
-                    near = MathF.Max(near, MathF.Min((b.min[i] - origin[i]) / d[i], (b.max[i] - origin[i]) / d[i]));
-                    far = MathF.Min(far, MathF.Max((b.min[i] - origin[i]) / d[i], (b.max[i] - origin[i]) / d[i]));
+                    float toMin = (b.min[i] - origin[i]) / d[i];
+                    float toMax = (b.max[i] - origin[i]) / d[i];
+                    near = MathF.Max(near, MathF.Min(toMin, toMax));
+                    far = MathF.Min(far, MathF.Max(toMin, toMax));
                 }
                 if (near <= far)
                 {

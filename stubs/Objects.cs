@@ -17,6 +17,9 @@ namespace UnityEngine
         /// <summary>False for null and for destroyed objects.</summary>
         public static implicit operator bool(Object o) => (object)o != null && !o.destroyed;
 
+        /// <summary>The components of type T on the scene's active objects.</summary>
+        public static T[] FindObjectsOfType<T>() where T : Object => GameObject.scene.Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<T>()).ToArray();
+
         /// <summary>Removes a component from its object, or an object from the scene, at once.</summary>
         public static void Destroy(Object obj)
         {
