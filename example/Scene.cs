@@ -173,7 +173,7 @@ public class Scene
         }
         // The camera animator's dialog state makes the dialogue camera live.
         CinemachineVirtualCameraBase vcam = dialogCamera.GetComponent<CinemachineVirtualCameraBase>();
-        vcam.enabled = cameraAnimator.triggers.Contains("dialog");
+        CinemachineCore.Instance.liveCamera = cameraAnimator.triggers.Contains("dialog") ? vcam : null;
         CameraState state = new CameraState();
         dialogCamera.GetComponent<CameraDialog>().InvokePostPipelineStageCallback(vcam, CinemachineCore.Stage.Finalize, ref state, Time.deltaTime);
     }

@@ -9,7 +9,7 @@ public class CameraDialog : CinemachineExtension
     /// </summary>
     protected override void PostPipelineStageCallback(CinemachineVirtualCameraBase vcam,CinemachineCore.Stage stage, ref CameraState state, float deltaTime)
     {
-        // Shows the bubble only while the extended virtual camera is active.
-        bubble.SetActive(vcam.isActiveAndEnabled);
+        // Shows the bubble only while the extended virtual camera is live.
+        bubble.SetActive(CinemachineCore.Instance.IsLive(vcam));
     }
 }

@@ -239,11 +239,6 @@ public class MeshCut
                 v2Children.Add(victim.transform.GetChild(i));
             }
         }
-        foreach (Transform child in v2Children)
-        {
-            // Children keep their world pose.
-            child.SetParent(v2.transform, true);
-        }
         // Position and rotation were set in world space before parenting; scale is copied after,
         // under the same parent.
         if (victim.transform.parent != null)
@@ -251,6 +246,11 @@ public class MeshCut
             v2.transform.parent = victim.transform.parent;
         }
         v2.transform.localScale = victim.transform.localScale;
+        foreach (Transform child in v2Children)
+        {
+            // Children keep their world pose, now that the piece has its parent and scale.
+            child.SetParent(v2.transform, true);
+        }
         v1.GetComponent<MeshRenderer>().materials = mats;
         v2.GetComponent<MeshRenderer>().materials = mats;
 
@@ -279,7 +279,7 @@ public class MeshCut
         List<Vector3> done = new List<Vector3>();
         List<Vector3> loop = new List<Vector3>();
 
-        for (int i = 0; i < newVertices.Count - 1; i += 1)
+        for (int i = 0; i < newVertices.Count - 1; i += 2)
         {
             if (!done.Contains(newVertices[i]))
             {

@@ -7,8 +7,15 @@ namespace Cinemachine
     {
     }
 
-    public static class CinemachineCore
+    public class CinemachineCore
     {
+        public static CinemachineCore Instance { get; } = new CinemachineCore();
+
+        /// <summary>The camera that the brain shows; plain, the host sets it.</summary>
+        public CinemachineVirtualCameraBase liveCamera;
+
+        public bool IsLive(CinemachineVirtualCameraBase vcam) => vcam == liveCamera;
+
         public enum Stage
         {
             Body,

@@ -151,7 +151,22 @@ namespace UnityEngine
 
         public Vector3 position { get; set; }
         public Quaternion rotation { get; set; } = Quaternion.identity;
-        public Vector3 localScale { get; set; } = Vector3.one;
+        Vector3 scale = Vector3.one;
+
+        /// <summary>Children keep their local position, so they move with the scale.</summary>
+        public Vector3 localScale
+        {
+            get => scale;
+            set
+            {
+                Vector3[] local = children.Select(c => InverseTransformPoint(c.position)).ToArray();
+                scale = value;
+                for (int i = 0; i < local.Length; i++)
+                {
+                    children[i].position = TransformPoint(local[i]);
+                }
+            }
+        }
 
         public Vector3 eulerAngles
         {

@@ -40,6 +40,17 @@ public class MeshCutTests
     }
 
     [Fact]
+    public void RecuttingACappedPieceCapsItsNewOutlineOnce()
+    {
+        GameObject piece = Slice(scene.crate, new Vector3(0, 1, 0), new Vector3(1, 2, 3))[0];
+        Mesh corner = MeshOf(Slice(piece, new Vector3(0.1f, 1.2f, 0.3f), new Vector3(0, 1, 1))[0]);
+
+        // The new outline has four points, so its cap is one fan of four triangles.
+        int[] caps = corner.GetTriangles(1);
+        Assert.Equal(4, Enumerable.Range(0, caps.Length / 3).Count(t => corner.normals[caps[3 * t]] == new Vector3(0, 1, 1).normalized));
+    }
+
+    [Fact]
     public void APlaneThatMissesLeavesTheMeshAsItWas()
     {
         Mesh before = MeshOf(scene.crate);
@@ -70,6 +81,7 @@ public class MeshCutTests
     [Fact]
     public void ChildrenAndHingesOnTheRightSideMoveToTheRightPiece()
     {
+        scene.crate.transform.localScale = new Vector3(2, 1, 1);
         GameObject child = new GameObject("Child");
         child.transform.SetParent(scene.crate.transform, true);
         child.transform.position = new Vector3(0.5f, 1, 0);
@@ -82,6 +94,7 @@ public class MeshCutTests
         GameObject right = Slice(scene.crate, new Vector3(0, 1, 0), Vector3.right)[1];
 
         Assert.Same(right.transform, child.transform.parent);
+        Assert.Equal(new Vector3(0.5f, 1, 0), child.transform.position);
         Assert.Empty(scene.crate.GetComponents<HingeJoint>());
         Assert.Equal(new Vector3(0.5f, 0, 0), right.GetComponent<HingeJoint>().anchor);
         Assert.Same(right.GetComponent<Rigidbody>(), door.connectedBody);
