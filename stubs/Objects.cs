@@ -143,15 +143,16 @@ namespace UnityEngine
         public T GetComponent<T>() => gameObject.GetComponent<T>();
     }
 
-    /// <summary>Keeps the world pose; the local position is read through the parent.</summary>
+    /// <summary>Keeps the world position and rotation, which children don't follow; the local position is
+    /// read through the parent, and only a change of scale moves the children.</summary>
     public class Transform : Component
     {
         readonly List<Transform> children = new List<Transform>();
         Transform parentTransform;
+        Vector3 scale = Vector3.one;
 
         public Vector3 position { get; set; }
         public Quaternion rotation { get; set; } = Quaternion.identity;
-        Vector3 scale = Vector3.one;
 
         /// <summary>Children keep their local position, so they move with the scale.</summary>
         public Vector3 localScale
