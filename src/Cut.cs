@@ -64,7 +64,7 @@ public class Cut : MonoBehaviour
 
                 // Radians to degrees; minus 90 because the image's height runs along its local up,
                 // not right.
-                cutImg.rectTransform.eulerAngles = new Vector3(0, 0, Mathf.Atan2(line.y, line.x) * 57.2957814f - 90f);
+                cutImg.rectTransform.eulerAngles = new Vector3(0, 0, Mathf.Atan2(line.y, line.x) * Mathf.Rad2Deg - 90f);
             }
         }
         else

@@ -177,6 +177,8 @@ namespace UnityEngine
 
     public static class Mathf
     {
+        public const float Rad2Deg = (float)(180 / Math.PI);
+
         public static float Sign(float f) => f >= 0 ? 1 : -1;
         public static float Atan2(float y, float x) => MathF.Atan2(y, x);
         public static float Clamp01(float value) => Math.Clamp(value, 0, 1);
