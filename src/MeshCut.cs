@@ -454,7 +454,7 @@ public class MeshCut
         Vector3 newLeftVert = Vector3.Lerp(leftVerts[0], rightVerts[0], d);
         Vector2 newLeftUv = Vector2.Lerp(leftUvs[0], rightUvs[0], d);
         Vector3 newLeftNorm = Vector3.Lerp(leftNorms[0], rightNorms[0], d);
-        Vector4 newLeftTangent = (Vector4)Vector3.Lerp((Vector3)leftTangents[0], (Vector3)rightTangents[0], d);
+        Vector4 newLeftTangent = Vector3.Lerp(leftTangents[0], rightTangents[0], d);
         newVertices.Add(newLeftVert);
 
         // The second crossing uses the other edge pair; with a single vertex on a side, both edges
@@ -464,7 +464,7 @@ public class MeshCut
         Vector3 newRightVert = Vector3.Lerp(leftVerts[1], rightVerts[1], d);
         Vector2 newRightUv = Vector2.Lerp(leftUvs[1], rightUvs[1], d);
         Vector3 newRightNorm = Vector3.Lerp(leftNorms[1], rightNorms[1], d);
-        Vector4 newRightTangent = (Vector4)Vector3.Lerp((Vector3)leftTangents[1], (Vector3)rightTangents[1], d);
+        Vector4 newRightTangent = Vector3.Lerp(leftTangents[1], rightTangents[1], d);
         newVertices.Add(newRightVert);
 
         Vector3[] verts = new Vector3[] { leftVerts[0], newLeftVert, newRightVert };
