@@ -2,8 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Collects triangles for one new mesh. Vertices are never shared: each triangle adds three, so 10
-/// triangles give 30 vertices.
+/// Collects triangles for one new mesh. Vertices are never shared: each triangle adds three.
 /// </summary>
 public class BuildMesh
 {
@@ -180,8 +179,7 @@ public class MeshCut
         }
         if (victim.GetComponent<MeshCollider>())
         {
-            // Colliders change only when the right piece is large enough; a bounds size of (1,1,2)
-            // gives 6, above the threshold of 5.
+            // Colliders change only when the right piece is large enough.
             if (right.bounds.size.sqrMagnitude > 5f)
             {
                 victim.GetComponent<MeshCollider>().sharedMesh = left;
@@ -342,7 +340,7 @@ public class MeshCut
         {
             displacement = vertices[i] - center;
             uv1 = Vector3.zero;
-            // Offset by 0.5 so the centre maps to (0.5, 0.5); a point 0.3 along left gets u = 0.8.
+            // Offset by 0.5 so the centre maps to (0.5, 0.5).
             uv1.x = 0.5f + Vector3.Dot(displacement, left);
             uv1.y = 0.5f + Vector3.Dot(displacement, up);
 
@@ -448,7 +446,7 @@ public class MeshCut
         float enter = 0f;
 
         // enter is the distance from the left vertex to the plane; dividing by the edge length
-        // gives the lerp factor, so 0.25 on an edge of length 1.0 gives 0.25.
+        // gives the lerp factor.
         cuttingPlane.Raycast(new Ray(leftVerts[0], (rightVerts[0] - leftVerts[0]).normalized), out enter);
         d = enter / (rightVerts[0] - leftVerts[0]).magnitude;
         Vector3 newLeftVert = Vector3.Lerp(leftVerts[0], rightVerts[0], d);
