@@ -5,7 +5,7 @@ using Xunit;
 // The engine's state is static, as Unity's is: one scene at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Job 5: MeshCut.Cut on the scene's 2 x 2 x 2 crate at (0, 1, 0).
+// MeshCut.Cut on the scene's 2 x 2 x 2 crate at (0, 1, 0).
 public class MeshCutTests
 {
     readonly Scene scene = new Scene();

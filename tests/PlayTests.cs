@@ -2,8 +2,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Each job played through the host's scene with typed input, as the start plays it.
-public class JobTests
+// What the game does, played through the host's scene with typed input, as the start plays it.
+public class PlayTests
 {
     readonly Scene scene = new Scene();
 
